@@ -70,6 +70,23 @@ public class CommonTests
         AssertError(expectedError, sError);
     }
 
+    [Fact]
+    public void PlugInParamsComeBackUnderTheProcessorsOwnIdentity()
+    {
+        Common.sPlugInDir = System.AppDomain.CurrentDomain.BaseDirectory.TrimEnd(System.IO.Path.DirectorySeparatorChar);
+        string invokingInfo = "<momExtendInterface type=\"DOTNET\"><interfaceInfo name=\"AssemblyPath\" value=\"StubChannelProcessor.dll\" /><interfaceInfo name=\"ClassFullName\" value=\"Stubs.StubChannelProcessorConfig\" /></momExtendInterface>";
+        string designtimeArgs = "<processor><designtimeParameters><param name=\"Mapping\">a=b</param></designtimeParameters></processor>";
+        string expected = "<processor id=\"P1\" name=\"Logger\" enabled=\"true\"><runtimeParameters><param name=\"Mapping\">a=b</param></runtimeParameters></processor>";
+        string sError;
+
+        Assert.Equal(expected, Common.CallChannelProcessorPlugDll(invokingInfo, "P1", "Logger", "CH-7", designtimeArgs, out sError));
+        Assert.Equal("", sError);
+
+        string runtimeArgs = "<processor id=\"old\" name=\"old\" enabled=\"false\"><runtimeParameters><param name=\"Mapping\">old</param></runtimeParameters></processor>";
+        Assert.Equal(expected, Common.ModifyChannelProcessorRuntimeParams(invokingInfo, "P1", "Logger", "CH-7", designtimeArgs, runtimeArgs, out sError));
+        Assert.Equal("", sError);
+    }
+
     static void AssertError(string expected, string actual)
     {
         if (expected == null)
