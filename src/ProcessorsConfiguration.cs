@@ -593,8 +593,8 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
         bool bLeft = false;
         System.Drawing.Point currentMousePoint = new System.Drawing.Point(0, 0);
         /// <summary>
-        /// The press position is kept because DoubleClick carries no coordinates. A right press
-        /// zeroes it but does not clear bLeft, which stays true after the first left press.
+        /// The press position is kept because DoubleClick carries no coordinates. Any other press
+        /// zeroes it and clears bLeft, so a double-click acts only after a left press.
         /// </summary>
         private void tvProcessors_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
         {
@@ -608,6 +608,7 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
             {
                 currentMousePoint.X = 0;
                 currentMousePoint.Y = 0;
+                bLeft = false;
             }
         }
         private void tvProcessors_DoubleClick(object sender, System.EventArgs e)

@@ -141,4 +141,24 @@ public class ProcessorsConfigurationTests : IDisposable
         control.Reset();
         Assert.Equal("", Shown());
     }
+
+    void Raise(string onEvent, EventArgs e)
+    {
+        typeof(Control).GetMethod(onEvent, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Tree, new object[] { e });
+    }
+
+    [Fact]
+    public void DoubleClickAddsTheProcessorUnderALeftPressOnly()
+    {
+        Open(null);
+        Tree.ExpandAll();
+        TreeNode a2 = Node("A", "a2");
+        Raise("OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, a2.Bounds.X + 2, a2.Bounds.Y + 2, 0));
+        Raise("OnDoubleClick", EventArgs.Empty);
+        Assert.Equal("a2", Shown());
+
+        Raise("OnMouseDown", new MouseEventArgs(MouseButtons.Right, 1, 2, Tree.ClientSize.Height - 2, 0));
+        Raise("OnDoubleClick", EventArgs.Empty);
+        Assert.Same(a2, Tree.SelectedNode);
+    }
 }
