@@ -167,11 +167,9 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
                             string sName = item.Attributes["name"].Value;
                             if (systemParams.ContainsKey(sName))
                             {
-                                // The value is assigned as InnerXml, not InnerText, so it is
-                                // parsed as markup. A value containing "<" or "&" that is not
-                                // well-formed throws, and the whole method falls back to returning
-                                // sArg with no replacements at all.
-                                item.InnerXml = systemParams[sName].ToString();
+                                // The value is assigned as InnerText, so "<" or "&" in it is
+                                // escaped rather than parsed as markup.
+                                item.InnerText = systemParams[sName].ToString();
                             }
                         }
                     }
@@ -194,10 +192,10 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
         /// <returns></returns>
         public static string GetDefaultProcessorParams( string sProcessorID, string sProcessorName )
         {
-            // The ID and name are inserted without XML escaping. A quote, "<" or "&" in either
-            // value yields malformed XML that later LoadXml calls will reject.
+            // The ID and name are XML-escaped, so a quote, "<" or "&" in either keeps the XML
+            // well-formed.
             string sRuntimeArg = @"<?xml version=""1.0"" encoding=""utf-8"" ?>" + @"<processor id=""" +
-                     sProcessorID + @""" name=""" + sProcessorName + @""" enabled=""true"" ><runtimeParameters></runtimeParameters></processor>";
+                     System.Security.SecurityElement.Escape(sProcessorID) + @""" name=""" + System.Security.SecurityElement.Escape(sProcessorName) + @""" enabled=""true"" ><runtimeParameters></runtimeParameters></processor>";
 
             return sRuntimeArg;
         }
@@ -221,7 +219,7 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
             // well-formed-looking XML with no runtime parameters. Whether the plug-in succeeded
             // must be judged by sError, not by the return value.
             string sRuntimeArg = @"<?xml version=""1.0"" encoding=""utf-8"" ?>" + @"<processor id=""" +
-                      sProcessorID + @""" name=""" + sProcessorName + @""" enabled=""true"" ><runtimeParameters></runtimeParameters></processor>";
+                      System.Security.SecurityElement.Escape(sProcessorID) + @""" name=""" + System.Security.SecurityElement.Escape(sProcessorName) + @""" enabled=""true"" ><runtimeParameters></runtimeParameters></processor>";
 
             // Null and empty invoking info are treated alike and reported as missing
             // configuration.

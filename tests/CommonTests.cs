@@ -12,6 +12,15 @@ public class CommonTests
     public void DefaultParamsNameTheProcessorAndEnableIt()
     {
         Assert.Equal(DefaultParams, Common.GetDefaultProcessorParams("P1", "Logger"));
+
+        string sError;
+        foreach (string args in new string[] { Common.GetDefaultProcessorParams("P&1", "R&D \"<Logger>\""), Common.CallChannelProcessorPlugDll("", "P&1", "R&D \"<Logger>\"", "CH-7", "", out sError) })
+        {
+            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+            doc.LoadXml(args);
+            Assert.Equal("P&1", doc.DocumentElement.GetAttribute("id"));
+            Assert.Equal("R&D \"<Logger>\"", doc.DocumentElement.GetAttribute("name"));
+        }
     }
 
     [Fact]
@@ -23,6 +32,8 @@ public class CommonTests
         systemParams["Mapping"] = "changed";
 
         Assert.Equal(args.Replace(">x<", ">CH-7<"), Common.BuildProcessorParams(args, systemParams));
+        systemParams["ChannelID"] = "R&D <7>";
+        Assert.Equal(args.Replace(">x<", ">R&amp;D &lt;7&gt;<"), Common.BuildProcessorParams(args, systemParams));
         Assert.Same(args, Common.BuildProcessorParams(args, null));
     }
 
