@@ -242,13 +242,13 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
                 switch (pluginType)
                 {
                     case "DOTNET":
-                        XmlNode asseblyNode = xdoc.DocumentElement.SelectSingleNode("/momExtendInterface/interfaceInfo[@name='AssemblyPath']");
-                        if (asseblyNode == null)
+                        XmlNode assemblyNode = xdoc.DocumentElement.SelectSingleNode("/momExtendInterface/interfaceInfo[@name='AssemblyPath']");
+                        if (assemblyNode == null)
                         {
                             sError = "处理器配置信息不完整!";
                             return sRuntimeArg;
                         }
-                        string sAssembly = asseblyNode.Attributes["value"].Value;
+                        string sAssembly = assemblyNode.Attributes["value"].Value;
 
                         XmlNode classnameNode = xdoc.DocumentElement.SelectSingleNode("/momExtendInterface/interfaceInfo[@name='ClassFullName']");
                         if (classnameNode == null)
@@ -272,8 +272,8 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
                         // Assembly.LoadFrom keeps the assembly loaded in the AppDomain for the
                         // life of the process. Replacing the DLL on disk needs a restart of the
                         // tool before the new build is picked up.
-                        Assembly aTheAsseMbly = Assembly.LoadFrom(sPath);
-                        if (aTheAsseMbly == null)
+                        Assembly aTheAssembly = Assembly.LoadFrom(sPath);
+                        if (aTheAssembly == null)
                         {
                             sError = "Assembly加载失败!";
                             return sRuntimeArg;
@@ -281,9 +281,9 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
                         // The cast throws InvalidCastException if the class exists but does not
                         // implement IChannelProcessorConfig. The catch below turns that into
                         // sError, and the method returns the default runtime XML.
-                        IChannelProcessorConfig cpcVB = (IChannelProcessorConfig)aTheAsseMbly.CreateInstance(sClassFullName);
+                        IChannelProcessorConfig processorConfig = (IChannelProcessorConfig)aTheAssembly.CreateInstance(sClassFullName);
 
-                        if (cpcVB == null)
+                        if (processorConfig == null)
                         {
                             sError = "创建处理器对象失败!";
                             return sRuntimeArg;
@@ -291,7 +291,7 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
                         // The plug-in's output is trusted only as far as it parses. The id, name
                         // and enabled attributes on the root are overwritten below, so the plug-in
                         // cannot change the processor's identity.
-                        string generatedRuntimeArg = cpcVB.Configure(sChannelID, sDesigntimeArg);
+                        string generatedRuntimeArg = processorConfig.Configure(sChannelID, sDesigntimeArg);
                         if (generatedRuntimeArg == null || generatedRuntimeArg.Length == 0)
                         {
                             sError = "处理器返回值错误!";
@@ -324,9 +324,9 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
                             }
                             else
                             {
-                                XmlAttribute aId = xd.CreateAttribute("name");
-                                aId.Value = sProcessorName;
-                                node.Attributes.Append(aId);
+                                XmlAttribute aName = xd.CreateAttribute("name");
+                                aName.Value = sProcessorName;
+                                node.Attributes.Append(aName);
                             }
 
                             if (node.Attributes["enabled"] != null)
@@ -335,9 +335,9 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
                             }
                             else
                             {
-                                XmlAttribute aId = xd.CreateAttribute("enabled");
-                                aId.Value = "true";
-                                node.Attributes.Append(aId);
+                                XmlAttribute aEnabled = xd.CreateAttribute("enabled");
+                                aEnabled.Value = "true";
+                                node.Attributes.Append(aEnabled);
                             }
                             return xd.OuterXml;
                         }
@@ -358,9 +358,9 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
                         // The failure then surfaces as the exception message in sError.
                         Type aTheType = Type.GetTypeFromProgID(sProgID,true);
                         
-                        Object cpcType = Activator.CreateInstance(aTheType);
+                        Object comProcessorConfig = Activator.CreateInstance(aTheType);
 
-                        if (cpcType == null)
+                        if (comProcessorConfig == null)
                         {
                             sError = "创建处理器对象失败!";
                             return sRuntimeArg;
@@ -373,11 +373,11 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
                         // that takes the channel ID and the design-time argument, in that order,
                         // and returns a string. A non-string result makes the cast throw.
                         string generatedRuntimeMethodArg = (string)aTheType.InvokeMember("Configure",BindingFlags.InvokeMethod,
-                                      null,cpcType, arParams);
+                                      null,comProcessorConfig, arParams);
                         // The reference is dropped and a collection is forced so the COM object's
                         // runtime wrapper can be finalized promptly. Without this, the object can
                         // stay alive until some later collection.
-                        cpcType = null;
+                        comProcessorConfig = null;
                         GC.Collect();
 
                         if (generatedRuntimeMethodArg == null || generatedRuntimeMethodArg.Length == 0)
@@ -409,9 +409,9 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
                             }
                             else
                             {
-                                XmlAttribute aId = xmd.CreateAttribute("name");
-                                aId.Value = sProcessorName;
-                                nde.Attributes.Append(aId);
+                                XmlAttribute aName = xmd.CreateAttribute("name");
+                                aName.Value = sProcessorName;
+                                nde.Attributes.Append(aName);
                             }
 
                             if (nde.Attributes["enabled"] != null)
@@ -420,9 +420,9 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
                             }
                             else
                             {
-                                XmlAttribute aId = xmd.CreateAttribute("enabled");
-                                aId.Value = "true";
-                                nde.Attributes.Append(aId);
+                                XmlAttribute aEnabled = xmd.CreateAttribute("enabled");
+                                aEnabled.Value = "true";
+                                nde.Attributes.Append(aEnabled);
                             }
                             return xmd.OuterXml;
                         }
@@ -480,13 +480,13 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
                 switch (pluginType)
                 {
                     case "DOTNET":
-                        XmlNode asseblyNode = xdoc.DocumentElement.SelectSingleNode("/momExtendInterface/interfaceInfo[@name='AssemblyPath']");
-                        if (asseblyNode == null)
+                        XmlNode assemblyNode = xdoc.DocumentElement.SelectSingleNode("/momExtendInterface/interfaceInfo[@name='AssemblyPath']");
+                        if (assemblyNode == null)
                         {
                             sError = "处理器配置信息不完整!";
                             return modifiedRuntimeMethodArg;
                         }
-                        string sAssembly = asseblyNode.Attributes["value"].Value;
+                        string sAssembly = assemblyNode.Attributes["value"].Value;
 
                         XmlNode classnameNode = xdoc.DocumentElement.SelectSingleNode("/momExtendInterface/interfaceInfo[@name='ClassFullName']");
                         if (classnameNode == null)
@@ -504,23 +504,23 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
                             return modifiedRuntimeMethodArg;
                         }
 
-                        Assembly aTheAsseMbly = Assembly.LoadFrom(sPath);
-                        if (aTheAsseMbly == null)
+                        Assembly aTheAssembly = Assembly.LoadFrom(sPath);
+                        if (aTheAssembly == null)
                         {
                             sError = "Assembly加载失败!";
                             return modifiedRuntimeMethodArg;
                         }
 
-                        IChannelProcessorConfig uffChannelProcessor = (IChannelProcessorConfig)aTheAsseMbly.CreateInstance(sClassFullName);
+                        IChannelProcessorConfig processorConfig = (IChannelProcessorConfig)aTheAssembly.CreateInstance(sClassFullName);
 
-                        if (uffChannelProcessor == null)
+                        if (processorConfig == null)
                         {
                             sError = "创建处理器对象失败!";
                             return modifiedRuntimeMethodArg;
                         }
                         
                         //调用处理器的Modify方法，改变系统参数里的处理器信息
-                        string newRuntimeArg = uffChannelProcessor.Modify( sChannelID, sDesigntimeArg,  sRuntimeArg   );
+                        string newRuntimeArg = processorConfig.Modify( sChannelID, sDesigntimeArg,  sRuntimeArg   );
                         if (newRuntimeArg == null || newRuntimeArg.Length == 0)
                         {
                             sError = "处理器返回值错误!";
@@ -550,9 +550,9 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
                             }
                             else
                             {
-                                XmlAttribute aId = xd.CreateAttribute("name");
-                                aId.Value = sProcessorName;
-                                node.Attributes.Append(aId);
+                                XmlAttribute aName = xd.CreateAttribute("name");
+                                aName.Value = sProcessorName;
+                                node.Attributes.Append(aName);
                             }
 
                             if (node.Attributes["enabled"] != null)
@@ -561,9 +561,9 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
                             }
                             else
                             {
-                                XmlAttribute aId = xd.CreateAttribute("enabled");
-                                aId.Value = "true";
-                                node.Attributes.Append(aId);
+                                XmlAttribute aEnabled = xd.CreateAttribute("enabled");
+                                aEnabled.Value = "true";
+                                node.Attributes.Append(aEnabled);
                             }
                             return xd.OuterXml;
                         }
@@ -580,9 +580,9 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
                         string sProgID = procIDNode.Attributes["value"].Value;
 
                         Type aTheType = Type.GetTypeFromProgID(sProgID, true);
-                        Object cpcType = Activator.CreateInstance(aTheType);
+                        Object comProcessorConfig = Activator.CreateInstance(aTheType);
 
-                        if (cpcType == null)
+                        if (comProcessorConfig == null)
                         {
                             sError = "创建处理器对象失败!";
                             return modifiedRuntimeMethodArg;
@@ -596,8 +596,8 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
                         arParams[2] = sRuntimeArg;
 
                         string modifiedRuntimeArg = (string)aTheType.InvokeMember("Modify", BindingFlags.InvokeMethod,
-                                      null, cpcType, arParams);
-                        cpcType = null;
+                                      null, comProcessorConfig, arParams);
+                        comProcessorConfig = null;
                         GC.Collect();
 
                         if (modifiedRuntimeArg == null || modifiedRuntimeArg.Length == 0)
@@ -629,9 +629,9 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
                             }
                             else
                             {
-                                XmlAttribute aId = xmd.CreateAttribute("name");
-                                aId.Value = sProcessorName;
-                                nde.Attributes.Append(aId);
+                                XmlAttribute aName = xmd.CreateAttribute("name");
+                                aName.Value = sProcessorName;
+                                nde.Attributes.Append(aName);
                             }
 
                             if (nde.Attributes["enabled"] != null)
@@ -640,9 +640,9 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
                             }
                             else
                             {
-                                XmlAttribute aId = xmd.CreateAttribute("enabled");
-                                aId.Value = "true";
-                                nde.Attributes.Append(aId);
+                                XmlAttribute aEnabled = xmd.CreateAttribute("enabled");
+                                aEnabled.Value = "true";
+                                nde.Attributes.Append(aEnabled);
                             }
                             return xmd.OuterXml;
                         }
