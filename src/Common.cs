@@ -36,14 +36,7 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
             }
 
             // A Tag of any other type yields null, the same result as a node with no tag.
-            TreeNodeTagInfo nodeTagObject = theNode.Tag as TreeNodeTagInfo;
-
-            if (nodeTagObject == null)
-            {
-                return null;
-            }
-
-            return nodeTagObject;
+            return theNode.Tag as TreeNodeTagInfo;
         }
 
         /// <summary>
@@ -72,12 +65,7 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
 
             // Null is returned when the tag's object is not a Hashtable, so callers cannot tell a
             // non-table payload from a missing tag.
-            Hashtable table = realTag.RealObject as Hashtable;
-            if (table == null)
-            {
-                return null;
-            }
-            return table;
+            return realTag.RealObject as Hashtable;
         }
 
 

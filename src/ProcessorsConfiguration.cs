@@ -261,7 +261,7 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
 
         private void LoadChannelProcessors(TreeNode parentNode)
         {
-            Hashtable ht = Common.GetRealNodeTagObject(parentNode) as Hashtable;
+            Hashtable ht = Common.GetRealNodeTagObject(parentNode);
             if (ht == null || ht.Count == 0)
             {
                 return;
@@ -429,7 +429,7 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
 
             if (ti.NodeType == TreeNodeType.ChannelProcessor)
             {
-                Hashtable ht = Common.GetRealNodeTagObject(e.Node) as Hashtable;
+                Hashtable ht = Common.GetRealNodeTagObject(e.Node);
                 if (ht == null || ht.Count == 0)
                 {
                     selected = false;
@@ -626,8 +626,7 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
                     {
                         return;
                     }
-                    TreeNodeType tType = ti.NodeType;
-                    switch (tType)
+                    switch (ti.NodeType)
                     {
                         // Double-clicking a processor node adds it just as the add button does;
                         // type nodes do nothing.
