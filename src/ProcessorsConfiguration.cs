@@ -756,13 +756,13 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
                         string sErrorMsg;
                         // The plug-in gets the current runtime args and returns the edited ones.
                         // On a reported error the stored args are left untouched.
-                        string sNonRuntimeArgs = Common.ModifyChannelProcessorRuntimeParams(ht["DesigntimeInvokingInfo"].ToString(), ht["ID"].ToString(), ht["ProcessorName"].ToString(), sChannelID, sParams, ht["ProcessorRuntimeArgs"].ToString(), out sErrorMsg);
+                        string sNewRuntimeArgs = Common.ModifyChannelProcessorRuntimeParams(ht["DesigntimeInvokingInfo"].ToString(), ht["ID"].ToString(), ht["ProcessorName"].ToString(), sChannelID, sParams, ht["ProcessorRuntimeArgs"].ToString(), out sErrorMsg);
                         if (sErrorMsg != null && sErrorMsg.Trim().Length > 0)
                         {
                             MessageBox.Show(sErrorMsg);
                             return;
                         }
-                        ht["ProcessorRuntimeArgs"] = sNonRuntimeArgs;
+                        ht["ProcessorRuntimeArgs"] = sNewRuntimeArgs;
                     }
                 }
             }
@@ -774,11 +774,11 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
     /// </summary>
     public class NameValuePair
     {
-        private string __name;
+        private string name;
         public string Name
         {
-            get { return __name; }
-            set { __name = value; }
+            get { return name; }
+            set { name = value; }
         }
         public object Value;
         public override string ToString()
