@@ -206,8 +206,7 @@ namespace SelsaRo.AIF.MOM.ChannelProcessorsConfiguration
             // This fallback is returned on every failure path, so callers always get
             // well-formed-looking XML with no runtime parameters. Whether the plug-in succeeded
             // must be judged by sError, not by the return value.
-            string sRuntimeArg = @"<?xml version=""1.0"" encoding=""utf-8"" ?>" + @"<processor id=""" +
-                      System.Security.SecurityElement.Escape(sProcessorID) + @""" name=""" + System.Security.SecurityElement.Escape(sProcessorName) + @""" enabled=""true"" ><runtimeParameters></runtimeParameters></processor>";
+            string sRuntimeArg = GetDefaultProcessorParams(sProcessorID, sProcessorName);
 
             // Null and empty invoking info are treated alike and reported as missing
             // configuration.
